@@ -36,11 +36,3 @@ public class Collectible : Tweenable
         }
     }
 }
-
-public enum CollectibleType
-{
-    LargeCell = 0,
-    SmallCell = 1,
-    Mitochondria = 2,
-    PowerUp = 3
-}
