@@ -177,7 +177,7 @@ public class LevelGenerator : MonoBehaviour {
 
 	void place(EnemyType e, int x, int y){
 		Block original = map[x,y];
-		map[x,y] = new Block(original.bottom, original.top, original.x, original.y, e);
+		map[x,y] = new Block(original.bottom, original.top, x, y, e);
 		section.Remove(original);
 		section.Add(map[x,y]);
 	}
