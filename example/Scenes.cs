@@ -199,8 +199,8 @@ public static class Scenes
 		fx.stars.startSpeed = 20f;
 		fx.exhaust = Part<ParticleSystem>(ship, "Exhaust", new Vector3(0, 0, -1));
 		fx.exhaust.startSize = 0.5f;
-		GameObject aim = Make("autoAim", ship.transform, new Vector3(0, -1, 27));
-		Box(aim, new Vector3(8f, 12f, 50f), Vector3.zero, true);
+		GameObject aim = Make("autoAim", ship.transform, Vector3.zero);
+		Box(aim, new Vector3(8f, 12f, 50f), new Vector3(0, -1, 27), true);
 		AutoAimer aimer = aim.AddComponent<AutoAimer>();
 		aimer.player = ship.transform;
 		aimer.shooter = gun;
