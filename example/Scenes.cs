@@ -133,21 +133,20 @@ public static class Scenes
 		// The world scrolls toward the ship, which stays near the origin facing +z.
 		GameObject ground = Make("Ground", null, Vector3.zero);
 		ScrollBack scroll = ground.AddComponent<ScrollBack>();
-		// A panel that passes resetDist goes back to the second-to-last panel's spot, the farthest.
-		float[] panelZ = { 0f, 20f, 60f, 40f };
-		scroll.panels = new Transform[panelZ.Length];
-		for (int i = 0; i < panelZ.Length; i++)
+		// A panel that passes resetDist, two panels behind, goes back to the second-to-last spot.
+		scroll.panels = new Transform[4];
+		for (int i = 0; i < 4; i++)
 		{
-			GameObject panel = Make("Panel" + i, ground.transform, new Vector3(0, -4, panelZ[i]));
+			GameObject panel = Make("Panel" + i, ground.transform, new Vector3(0, -4, 20 * i));
 			panel.AddComponent<Renderer>();
 			scroll.panels[i] = panel.transform;
 		}
-		scroll.resetDist = -20f;
+		scroll.resetDist = -40f;
 		GameObject shadow = Make("ShadowPlane", null, new Vector3(0, -4.5f, 0));
 		shadow.AddComponent<Renderer>();
 		scroll.shadowPlane = shadow.transform;
 		// Cells are filled while a panel sits at resetDist, just before it moves 80 ahead.
-		scroll.firstGridSpot = Make("GridSpot", null, new Vector3(-1.5f, -4f, -18f)).transform;
+		scroll.firstGridSpot = Make("GridSpot", null, new Vector3(-1.5f, -4f, -38f)).transform;
 		scroll.gridPoint = Engine.Prefab(Make("GridPoint", null, Vector3.zero));
 		scroll.ledgeObj = Prop("Ledge", new Vector3(0.35f, 2.5f, 1f), new Vector3(0, 1.25f, 0), false);
 		scroll.overhangObj = Prop("Overhang", new Vector3(1.5f, 0.6f, 1f), new Vector3(0.6f, 2.7f, 0), false);

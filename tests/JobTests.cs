@@ -93,7 +93,7 @@ public class JobTests : Play
 		LevelGenerator.NewSection -= keep;
 		List<Block> section = sections[sections.Count - 1];
 		List<string> spawned = new List<string>();
-		foreach (Transform child in Array.Find(Scroll.panels, p => p.localPosition.z == 60f))
+		foreach (Transform child in Array.Find(Scroll.panels, p => p.localPosition.z == 40f))
 		{
 			spawned.Add(child.name);
 		}
