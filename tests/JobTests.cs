@@ -36,9 +36,7 @@ public class JobTests : Play
 	[Fact]
 	public void WarpHidesHudAndPanelsAndFreezesTheShipThenGivesThemBack()
 	{
-		Begin(1);
-		Frames(2);
-		Frames(1, KeyCode.X);
+		PressX();
 		Frames(60, KeyCode.UpArrow);
 		Assert.False(Named("HUD").transform.active);
 		Assert.True(Named("CenterText").transform.active);

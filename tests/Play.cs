@@ -44,13 +44,19 @@ public abstract class Play : IDisposable
 		return condition();
 	}
 
-	/// <summary>The game scene with its inspector values changed first, then X and the warp.</summary>
-	protected void StartGame(int level = -1, Action<GameManager> setUp = null)
+	/// <summary>The game scene with its inspector values changed first, then X on the title.</summary>
+	protected void PressX(int level = -1, Action<GameManager> setUp = null)
 	{
 		Begin(1, level);
 		setUp?.Invoke(Find<GameManager>());
 		Frames(2);
 		Frames(1, KeyCode.X);
+	}
+
+	/// <summary>PressX, then the warp to its end.</summary>
+	protected void StartGame(int level = -1, Action<GameManager> setUp = null)
+	{
+		PressX(level, setUp);
 		Frames(280);
 	}
 
