@@ -75,7 +75,9 @@ public static class Program
 		ScoreManager score = UnityEngine.Object.FindObjectOfType(typeof(ScoreManager)) as ScoreManager;
 		if (game != null && ship != null && score != null)
 		{
-			status += " level=" + game.currentLvl + " ship=" + ship.transform.position + " score=" + score.scoreText.text + " ahead:";
+			Vector3 up = ship.GetComponent<PlayerController>().display.localRotation * Vector3.up;
+			status += string.Format(" level={0} ship={1} roll={2:F0} score={3} ahead:", game.currentLvl, ship.transform.position,
+				(Math.Atan2(-up.x, up.y) * 180 / Math.PI + 360) % 360, score.scoreText.text);
 			// What the panels carry, the way a player would see the ground ahead.
 			foreach (string tag in new[] { "Enemy", "Pickup", "Untagged" })
 			{
