@@ -84,6 +84,11 @@ public static class Program
 				status += " " + Engine.objects.FindAll(g => g.CompareTag(tag) && g.transform.parent != null && g.transform.parent.name.StartsWith("Panel")).Count;
 			}
 			status += " enemies, coins, props";
+			GameObject boss = GameObject.Find("boss");
+			if (boss != null)
+			{
+				status += " boss=" + boss.transform.position;
+			}
 		}
 		return status;
 	}
