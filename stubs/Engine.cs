@@ -55,12 +55,12 @@ namespace UnityEngine
 			output(line);
 		}
 
-		/// <summary>Starts a run: time 0, the seeded Random, and scene index loaded.</summary>
-		public static void Begin(int index, int seed = 1)
+		/// <summary>Starts a run: time 0, Random seeded the same each run, and scene index loaded.</summary>
+		public static void Begin(int index)
 		{
 			Unload();
 			frame = 0;
-			Random.generator = new System.Random(seed);
+			Random.generator = new System.Random(1);
 			held = new HashSet<KeyCode>();
 			heldBefore = new HashSet<KeyCode>();
 			Load(index);
