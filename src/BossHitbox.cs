@@ -8,8 +8,8 @@ public class BossHitbox : MonoBehaviour {
     private int health = 2;
 
     /// <summary>
-    /// Live hit zones across all instances: raised in Awake and lowered on death. BossController
-    /// reads zero as killed.
+    /// Live hit zones across all instances: raised in Awake, lowered on death or when the zone is
+    /// destroyed without dying. BossController reads zero as killed.
     /// </summary>
     public static int Count = 0;
 
@@ -39,6 +39,14 @@ public class BossHitbox : MonoBehaviour {
     private void Awake()
     {
         Count++;
+    }
+
+    private void OnDestroy()
+    {
+        if (health > 0)
+        {
+            Count--;
+        }
     }
 
     private void OnTriggerEnter(Collider c)

@@ -66,7 +66,7 @@ namespace UnityEngine
 			Load(index);
 		}
 
-		/// <summary>Destroys every scene object; OnDisable runs on the active scripts.</summary>
+		/// <summary>Destroys every scene object; OnDisable runs on the active scripts, OnDestroy on the awoken ones.</summary>
 		public static void Unload()
 		{
 			foreach (GameObject g in objects.ToArray())
@@ -404,6 +404,13 @@ namespace UnityEngine
 			}
 			foreach (GameObject g in tree)
 			{
+				foreach (Component c in g.components.ToArray())
+				{
+					if (c is MonoBehaviour m && m.awoken && g.inScene)
+					{
+						Send(m, "OnDestroy", null);
+					}
+				}
 				g.destroyed = true;
 				objects.Remove(g);
 			}

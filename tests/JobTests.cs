@@ -232,10 +232,8 @@ public class JobTests : Play
 		BossController.BossDiedHandler seen = deaths.Add;
 		BossController.BossDied += seen;
 		StartGame(5);
-		Transform lid = Named("EyelidTop").transform;
 		Assert.True(Until(() => All("Laser(Clone)").Count > 0, 600));
-		Assert.True(Until(() => (lid.localRotation * Vector3.up).z < 0.3f, 600));
-		Assert.True(Until(() => (lid.localRotation * Vector3.up).z > 0.7f, 600));
+		WaitForTheEyeToOpen();
 		Frames(1, KeyCode.Space);
 		Frames(60);
 		Assert.Equal(1, BossHitbox.Count);

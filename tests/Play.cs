@@ -19,7 +19,6 @@ public abstract class Play : IDisposable
 	{
 		Engine.output = log.Add;
 		Scenes.startLevel = level;
-		BossHitbox.Count = 0;
 		Scenes.Register();
 		Engine.Begin(scene);
 	}
@@ -58,6 +57,14 @@ public abstract class Play : IDisposable
 	{
 		PressX(level, setUp);
 		Frames(280);
+	}
+
+	/// <summary>Steps until the boss's eye has blinked shut and opened again.</summary>
+	protected static void WaitForTheEyeToOpen()
+	{
+		Transform lid = Named("EyelidTop").transform;
+		Assert.True(Until(() => (lid.localRotation * Vector3.up).z < 0.3f, 900));
+		Assert.True(Until(() => (lid.localRotation * Vector3.up).z > 0.7f, 600));
 	}
 
 	protected static T Find<T>() where T : UnityEngine.Object
