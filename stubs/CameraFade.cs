@@ -1,13 +1,10 @@
 // Stand-in for the CameraFade script (a full-screen colour overlay that fades), written from its
-// callers in src/ (IntroScreen, GameManager, BossController). Nothing is drawn: the overlay colour
-// is kept in CameraFade.color, and the start and end of each fade are printed.
+// callers in src/ (IntroScreen, GameManager, BossController). Nothing is drawn: the start and end
+// of each fade are printed.
 using UnityEngine;
 
 public class CameraFade : MonoBehaviour
 {
-	/// <summary>The overlay's colour now; alpha 1 hides the screen, 0 shows it.</summary>
-	public static Color color;
-
 	static CameraFade instance;
 	Color fadeColor;
 	bool fadeIn;
@@ -54,9 +51,7 @@ public class CameraFade : MonoBehaviour
 			begun = true;
 			print(what + " starts, " + duration + " s");
 		}
-		float done = duration > 0f ? System.Math.Min(1f, elapsed / duration) : 1f;
-		color = new Color(fadeColor.r, fadeColor.g, fadeColor.b, fadeIn ? 1f - done : done);
-		if (done >= 1f)
+		if (elapsed >= duration)
 		{
 			running = false;
 			print(what + " ends");

@@ -355,32 +355,28 @@ namespace UnityEngine
 		public bool enabled = true;
 	}
 
+	/// <summary>Nothing is drawn, so the line's points are not kept.</summary>
 	public class LineRenderer : Renderer
 	{
-		internal Vector3[] points = new Vector3[2];
-
 		public void SetPosition(int index, Vector3 position)
 		{
-			points[index] = position;
 		}
 	}
 
+	/// <summary>Nothing is drawn: the settings are kept, and Pause and Play do nothing.</summary>
 	public class ParticleSystem : Component
 	{
 		public float emissionRate;
 		public float startSize;
 		public float startLifetime;
 		public float startSpeed;
-		internal bool paused;
 
 		public void Pause()
 		{
-			paused = true;
 		}
 
 		public void Play()
 		{
-			paused = false;
 		}
 	}
 
@@ -388,21 +384,18 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Prints the clip it starts playing, the only way it is heard here.</summary>
+	/// <summary>Prints the clip it starts playing, the only way it is heard here; Stop does nothing.</summary>
 	public class AudioSource : Component
 	{
 		public AudioClip clip;
-		internal bool playing;
 
 		public void Play()
 		{
-			playing = true;
 			Engine.Print("sound " + name + ": " + clip.name);
 		}
 
 		public void Stop()
 		{
-			playing = false;
 		}
 	}
 
