@@ -82,9 +82,6 @@ public class LvlGenerator : MonoBehaviour {
 	public float chance_turretAim;
 
 	public List<LvlObj> lvlList = new List<LvlObj>();
-	/// <summary>
-	/// Never cleared, so enemies keep piling up across sections.
-	/// </summary>
 	public List<EnemyObj> enemyList = new List<EnemyObj>();
 
 	/// <summary>
@@ -176,8 +173,7 @@ public class LvlGenerator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The end is capped at 15, not 16, so a footprint that reaches the edge leaves the last row
-	/// and column unchecked and unfilled.
+	/// A footprint that reaches the edge is checked only up to it.
 	/// </summary>
 	bool isOverlapping(LvlProp p, int startX, int startY){
 		IntVec size = new IntVec();
@@ -188,11 +184,11 @@ public class LvlGenerator : MonoBehaviour {
 		int endW = startX + w;
 		int endL = startY + l;
 
-		if(endW >= section.GetLength(0)){
-			endW = section.GetLength(0) - 1;
+		if(endW > section.GetLength(0)){
+			endW = section.GetLength(0);
 		}
-		if(endL >= section.GetLength(1)){
-			endL = section.GetLength(1) - 1;
+		if(endL > section.GetLength(1)){
+			endL = section.GetLength(1);
 		}
 
 		for(int i = startX; i < endW; i++){
@@ -224,11 +220,11 @@ public class LvlGenerator : MonoBehaviour {
 
 		// Props that reach the edge are cut off in the grid, but lvlList still gets their start
 		// position.
-		if(endW >= section.GetLength(0)){
-			endW = section.GetLength(0) - 1;
+		if(endW > section.GetLength(0)){
+			endW = section.GetLength(0);
 		}
-		if(endL >= section.GetLength(1)){
-			endL = section.GetLength(1) - 1;
+		if(endL > section.GetLength(1)){
+			endL = section.GetLength(1);
 		}
 
 		if(prop == LvlProp.Ledge || prop == LvlProp.Overhang || prop == LvlProp.PineTree){
@@ -269,11 +265,12 @@ public class LvlGenerator : MonoBehaviour {
 		section = new LvlProp[16,16];
 
 		lvlList.Clear();
+		enemyList.Clear();
 
 		LvlProp[,] returnVal = null;
 		bool hitTop = false;
 
-		// A slit placed at y=15 fills nothing in the grid, because endL is capped at 15.
+		// A slit placed at y=15 fills only the last column, because endL is capped at the edge.
 		if(willPlace(LvlProp.FullSlit)){
 			place(LvlProp.FullSlit, 0, 15);
 		}
@@ -287,8 +284,7 @@ public class LvlGenerator : MonoBehaviour {
 					if(section[i,j] != LvlProp.None){continue;}
 
 					if(step == 0){//Large Structure
-						// The last row and column are skipped because capping would leave a
-						// footprint starting there empty.
+						// Large structures never start in the last row or column.
 						if(i == section.GetLength(0) - 1 || j == section.GetLength(1) - 1){continue;}
 						if(willPlace(LvlProp.Ledge) && !isOverlapping(LvlProp.Ledge, i, j)){
 							place(LvlProp.Ledge,i ,j);
