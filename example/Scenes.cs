@@ -150,7 +150,7 @@ public static class Scenes
 		scroll.gridPoint = Engine.Prefab(Make("GridPoint", null, Vector3.zero));
 		scroll.ledgeObj = Prop("Ledge", new Vector3(0.35f, 2.5f, 1f), new Vector3(0, 1.25f, 0), false);
 		scroll.overhangObj = Prop("Overhang", new Vector3(1.5f, 0.6f, 1f), new Vector3(0.6f, 2.7f, 0), false);
-		scroll.pineTreeObj = Prop("PineTree", new Vector3(0.5f, 3f, 0.5f), new Vector3(0, 1.5f, 0), false);
+		scroll.pineTreeObj = Prop("PineTree", new Vector3(0.35f, 3f, 0.5f), new Vector3(0, 1.5f, 0), false);
 		scroll.hoopObj = Prop("Hoop", new Vector3(1.5f, 1.5f, 0.2f), Vector3.zero, true);
 		scroll.fullSlitObj = Prop("FullSlit", new Vector3(3.4f, 1f, 0.3f), new Vector3(1.5f, 0, 0), false);
 		GameObject coin = Make("Coin", null, Vector3.zero, "Pickup");

@@ -133,8 +133,7 @@ public class LevelGenerator : MonoBehaviour {
 
 				for(int j = 0; j < ROWS; j+=2){
 					for(int i = 0; i < WIDTH; i+=2){
-						// Uses every second column. Nothing resets map between sections, so cells
-						// left from earlier sections stay in it.
+						// Uses every second column.
 						Block b = new Block(LvlProp.None, LvlProp.Ledge, j, i);
 						map[j,i] = b;
 						section.Add(b);
@@ -188,6 +187,7 @@ public class LevelGenerator : MonoBehaviour {
 	/// </summary>
 	void generate(){
 		section.Clear();
+		map = new Block[ROWS, WIDTH];
 
 		if(!ready){
 			return;
@@ -232,8 +232,8 @@ public class LevelGenerator : MonoBehaviour {
 		for(int j = 0; j < ROWS; j++){//PineTrees
 			if(ceiling) break;
 			for(int i = 0; i < WIDTH; i++){
-				// i % 2 can never exceed 1, so no bottom tree is ever placed here.
-				if(map[j,i].bottom == LvlProp.None && canPlace(LvlProp.PineTree) && i % 2 > 1){
+				// Bottom trees go in even columns, so the skip after one never passes the last column.
+				if(map[j,i].bottom == LvlProp.None && canPlace(LvlProp.PineTree) && i % 2 == 0){
 					place(LvlProp.PineTree, j, i);
 					print("Pine: Bottom");
 					i+=1;
