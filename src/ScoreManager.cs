@@ -170,11 +170,13 @@ public class ScoreManager : Tweenable
 	
 	private void boost()
 	{
-		// Right after a counted boost frame this will not restart; stopBoost clears that flag.
+		// Right after a counted boost frame the streak goes on without a new start; stopBoost clears
+		// that flag.
 		if(!boosting && !boostLastFrame)
 		{
 			startBoost();
 		}
+		boosting = true;
 	}
 	
 	private void lowAlt()
