@@ -107,20 +107,20 @@ public class PlayerController : MonoBehaviour
 		float goodY = targeter.transform.position.y;
 		if(targeter.transform.position.x - moveRef.position.x < -maxXDist)
 		{
-			goodX = -maxXDist;
+			goodX = moveRef.position.x - maxXDist;
 		}
 		else if(targeter.transform.position.x - moveRef.position.x > maxXDist)
 		{
-			goodX = maxXDist;
+			goodX = moveRef.position.x + maxXDist;
 		}
 		
 		if(targeter.transform.position.y - moveRef.position.y < -maxYDist)
 		{
-			goodY = -maxYDist;
+			goodY = moveRef.position.y - maxYDist;
 		}
 		else if(targeter.transform.position.y - moveRef.position.y > maxYDist)
 		{
-			goodY = maxYDist;
+			goodY = moveRef.position.y + maxYDist;
 		}
 		
 		targeter.transform.position = new Vector3(goodX, goodY, targeter.transform.position.z);

@@ -58,6 +58,10 @@ public class JobTests : Play
 		Transform marker = Named("Targeter").transform;
 		Assert.Equal(new Vector3(2f, 3f, 10f), marker.position);
 		Assert.True(Ship.position.x > 1.5f && Ship.position.y > 2f);
+		// The bounds go with the movement reference.
+		Named("MoveRef").transform.position = new Vector3(4f, 0f, 0f);
+		Frames(150, KeyCode.RightArrow);
+		Assert.Equal(6f, marker.position.x);
 		Transform model = Named("Model").transform;
 		Frames(60, KeyCode.Z);
 		// 90 degrees a second about z: up turns to -x.
