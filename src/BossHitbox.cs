@@ -30,7 +30,7 @@ public class BossHitbox : MonoBehaviour {
     {
         health--;
 
-        if (health <= 0)
+        if (health == 0)
         {
             die();
         }
