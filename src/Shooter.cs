@@ -10,7 +10,7 @@ public class Shooter : MonoBehaviour {
 	public void Shoot () {
 		for (int i=0; i<positions.Length; i++) {
             Debug.Log("Shoot");
-			GameObject g = (GameObject)Instantiate(obj,positions[i].position,positions[i].rotation);
+			Instantiate(obj,positions[i].position,positions[i].rotation);
 		}
 	}
 	
