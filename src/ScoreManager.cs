@@ -266,7 +266,7 @@ public class ScoreManager : Tweenable
 		if(boosting)
 		{
 			incBoostBonus();
-			boostLastFrame = true;;
+			boostLastFrame = true;
 		}
 		else
 		{
