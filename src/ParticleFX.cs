@@ -20,12 +20,12 @@ public class ParticleFX : MonoBehaviour {
 	private float startSize;
 	private float startLifetime;
 	private float startSpeed;
-	private float eS;
+	private float startExhaustSize;
 
 	void startBoost(){
 		boosting = true;
-		// Uses the starting size eS, so repeated boosts do not keep growing the exhaust.
-		exhaust.startSize = eS * 2.2f;
+		// Uses the size saved at Start, so repeated boosts do not keep growing the exhaust.
+		exhaust.startSize = startExhaustSize * 2.2f;
 	}
 
 	void stopBoost(){
@@ -36,7 +36,7 @@ public class ParticleFX : MonoBehaviour {
 		stars.startSize			= startSize;
 		stars.startLifetime		= startLifetime;
 		stars.startSpeed		= startSpeed;
-		exhaust.startSize		= eS;
+		exhaust.startSize		= startExhaustSize;
 	}
 
 	void OnEnable(){
@@ -56,7 +56,7 @@ public class ParticleFX : MonoBehaviour {
 		startSize		= stars.startSize;
 		startLifetime	= stars.startLifetime;
 		startSpeed		= stars.startSpeed;
-		eS = exhaust.startSize;
+		startExhaustSize = exhaust.startSize;
 	}
 
 	void Update(){
