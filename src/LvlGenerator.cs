@@ -97,7 +97,7 @@ public class LvlGenerator : MonoBehaviour {
 
 	private int generationsPerPhase = 20;
 	private LvlProp[,] section = new LvlProp[16,16];
-	private int step = 4;
+	private int steps = 4;
 
 	public float chance_overhang = 0.1f;
 	public float chance_stack = 0.5f;
@@ -267,7 +267,6 @@ public class LvlGenerator : MonoBehaviour {
 		lvlList.Clear();
 		enemyList.Clear();
 
-		LvlProp[,] returnVal = null;
 		bool hitTop = false;
 
 		// A slit placed at y=15 fills only the last column, because endL is capped at the edge.
@@ -277,7 +276,7 @@ public class LvlGenerator : MonoBehaviour {
 		
 		// Runs in passes from large to small, so smaller props fill the gaps left by larger ones.
 		// hitTop is never set.
-		for(int step = 0; step < this.step; step++){
+		for(int step = 0; step < steps; step++){
 			if(hitTop){break;}
 			for(int i = 0;i < section.GetLength(0); i++){
 				for(int j = 0; j < section.GetLength(1); j++){
@@ -316,12 +315,11 @@ public class LvlGenerator : MonoBehaviour {
 				}
 			}
 		}
-		returnVal = section;
 
 		if(ready){
 			generationsThisPhase++;
 		}
-		return returnVal;
+		return section;
 	}
 
 	void newGrid(){
