@@ -10,21 +10,21 @@ public struct Block : System.IEquatable<Block>{
 	public LvlProp top;
 	public int x;
 	public int y;
-	public EnemyType e;
+	public EnemyType enemy;
 
 	public Block(LvlProp b, LvlProp t, int x, int y){
 		this.bottom = b;
 		this.top	= t;
 		this.x 		= x;
 		this.y 		= y;
-		this.e		= EnemyType.None;
+		this.enemy	= EnemyType.None;
 	}
-	public Block(LvlProp b, LvlProp t, int x, int y, EnemyType e){
+	public Block(LvlProp b, LvlProp t, int x, int y, EnemyType enemy){
 		this.bottom = b;
 		this.top	= t;
 		this.x 		= x;
 		this.y 		= y;
-		this.e		= e;
+		this.enemy	= enemy;
 	}
 
 	public bool Equals(Block b){

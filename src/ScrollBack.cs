@@ -206,7 +206,7 @@ public class ScrollBack : MonoBehaviour
 			o = null;
 			n = 1;
 			offset_y = 0;
-			switch (b.e) {
+			switch (b.enemy) {
 			case EnemyType.Flying:
 				if (currentLevel != 2)
 					o = flyingEnemy;

@@ -102,7 +102,7 @@ public class JobTests : Play
 		Assert.Equal(section.FindAll(b => b.bottom == LvlProp.Ledge).Count, spawned.FindAll(n => n == "Ledge(Clone)").Count);
 		Assert.Equal(5 * section.FindAll(b => b.bottom == LvlProp.Coin).Count, spawned.FindAll(n => n == "Coin(Clone)").Count);
 		// Level 0 gives no odds to tracking shooters or aiming turrets.
-		Assert.DoesNotContain(sections.SelectMany(s => s), b => b.e == EnemyType.FlyingTrackShoot || b.e == EnemyType.TurretAim);
+		Assert.DoesNotContain(sections.SelectMany(s => s), b => b.enemy == EnemyType.FlyingTrackShoot || b.enemy == EnemyType.TurretAim);
 	}
 
 	[Fact]
