@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour {
 	private bool playing;
 
 	/// <summary>
-	/// Never started by the shown code, and it yields once without doing anything.
+	/// Nothing starts it, and it yields once without doing anything.
 	/// </summary>
 	IEnumerator gameOver(){
 		yield return true;

@@ -94,7 +94,7 @@ public class LevelGenerator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Not used by the shown code.
+	/// Not called anywhere.
 	/// </summary>
 	bool canPlace(LvlProp l, int x, int y){
 		// A bottom cannot be both None and UNAVAILABLE, so this overload always returns false.

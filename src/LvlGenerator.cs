@@ -89,7 +89,7 @@ public class LvlGenerator : MonoBehaviour {
 	/// </summary>
 	private Dictionary<LvlProp, IntVec> widths = new Dictionary<LvlProp, IntVec>();
 	/// <summary>
-	/// Not read by the shown code.
+	/// Never read.
 	/// </summary>
 	private Dictionary<LvlProp, IntVec> margins = new Dictionary<LvlProp, IntVec>();
 	private Dictionary<LvlProp, float> probability = new Dictionary<LvlProp, float>();
